@@ -8,7 +8,7 @@ using System.Globalization;
 
 namespace EksportDokument
 {
-    public class EksportHelper
+    public partial class EksportHelper
     {
         /// <summary>
         /// Eksport PZ do Symfonii

@@ -552,6 +552,41 @@ namespace EksportDokument
         #endregion
 
         /// <summary>
+        /// Saves one document with the writer of the given format. The path is passed on by ref,
+        /// so it comes back as the writer changed it.
+        /// </summary>
+        /// <returns>The writer's result; false for a format that has no writer, which writes
+        /// nothing and leaves the path as given.</returns>
+        internal static bool ZapiszDoPliku(TypyPZ typ, ref string sciezka, PzDO pz)
+        {
+            switch (typ)
+            {
+                case TypyPZ.Insignum:
+                    return PZInfoverXml(ref sciezka, pz);
+                case TypyPZ.MalaKsiegowosc:
+                    return PZMalaKsiegowoscKsiegowe(ref sciezka, pz);
+                case TypyPZ.Symfonia:
+                    return PZSymfonia(ref sciezka, pz);
+                case TypyPZ.OptimaXml2:
+                    return PZOptimaXml2(ref sciezka, pz);
+                case TypyPZ.EcodXmlOrder:
+                    return PZComarchEcodZamowienie(ref sciezka, pz);
+                case TypyPZ.EcodXmlOrderResponse:
+                    return ComarchEcodPotwierdzenieZamowienia(ref sciezka, pz);
+                case TypyPZ.EcodXmlInventoryReport:
+                    return ComarchEcodInventoryReport(ref sciezka, pz);
+                case TypyPZ.SpolemHermes:
+                    PZSpolem(ref sciezka, pz);
+                    return true;
+                case TypyPZ.Magnat:
+                    PZMagnat(ref sciezka, pz);
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
         /// Eksport PZ do programu Mała Księgowość - Magazyn.
         /// </summary>
         public static bool PZMalaKsiegowoscMagazyn(ref string plik, params PzDO[] dokumenty)

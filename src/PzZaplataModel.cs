@@ -1,5 +1,4 @@
 using System;
-using EksportDokument.MercalysHH;
 
 namespace EksportDokument
 {
