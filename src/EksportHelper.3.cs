@@ -45,12 +45,12 @@ public partial class EksportHelper {
 
             xml.WriteStartElement("BAZA_ZRD_ID");
             // The source and document database identifiers both come from the first document only.
-            // Any other OptimaBazaZr values in the batch are never written.
+            // Any other OptimaBazaZr and OptimaBazaDoc values in the batch are never written.
             xml.WriteString(pzty[0].OptimaBazaZr);
             xml.WriteEndElement();
 
             xml.WriteStartElement("BAZA_DOC_ID");
-            xml.WriteString(pzty[0].OptimaBazaZr);
+            xml.WriteString(pzty[0].OptimaBazaDoc);
             xml.WriteEndElement();
 
             // Parties are keyed by Symbol, and the first object seen for a Symbol wins. A later
@@ -308,7 +308,7 @@ public partial class EksportHelper {
             xml.WriteEndElement();
 
             xml.WriteStartElement("BAZA_DOC_ID");
-            xml.WriteString(pzty[0].OptimaBazaZr);
+            xml.WriteString(pzty[0].OptimaBazaDoc);
             xml.WriteEndElement();
 
             // Only FS documents are written as sales entries. Each register section repeats its
@@ -329,7 +329,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("MODUL");
-                xml.WriteString("");
+                xml.WriteString(oi.OptimaModul);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("REJESTR");
@@ -817,7 +817,7 @@ public partial class EksportHelper {
             xml.WriteEndElement();
 
             xml.WriteStartElement("BAZA_DOC_ID");
-            xml.WriteString(pzty[0].OptimaBazaZr);
+            xml.WriteString(pzty[0].OptimaBazaDoc);
             xml.WriteEndElement();
 
             // Only FZ documents become purchase entries. The payment-form mapping that follows
@@ -832,7 +832,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("MODUL");
-                xml.WriteString("");
+                xml.WriteString(oi.OptimaModul);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("REJESTR");

@@ -624,7 +624,7 @@ namespace EksportDokument
                     file.WriteLine($"DATA DOSTAWY={pz.Naglowek.DataSprzedazy}");
                     file.WriteLine($"FAKTURA={(pz.Naglowek.CzyFaktura ? "tak" : "nie")}");
                     file.WriteLine($"KOREKTA={(pz.Naglowek.CzyKorekta ? "tak" : "nie")}");
-                    file.WriteLine($"NUMER FAKTURY={pz.Platnik.NazwaPelna}");
+                    file.WriteLine($"NUMER FAKTURY={pz.Naglowek.Numer}");
                     file.WriteLine($"DATA FAKTURY={pz.Naglowek.DataWystawienia}");
                     //Sumy stawek VAT
                     foreach (var grupa in pz.Pozycje

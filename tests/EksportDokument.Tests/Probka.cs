@@ -16,6 +16,9 @@ namespace EksportDokument.Tests
         {
             return new PzDO
             {
+                OptimaBazaZr = "BazaZrodlowa",
+                OptimaBazaDoc = "BazaDocelowa",
+                OptimaModul = "Handel",
                 Config = new PzConfigDO { Symfonia = new PZConfigSymfoniaModel { NazwaTowaru = "Usługa" } },
                 Naglowek = new PzNaglowekDO
                 {

@@ -58,6 +58,7 @@ namespace EksportDokument.Tests
 
             XElement wpis = Probka.Elementy(xml, rejestr).Single();
             Assert.Single(Probka.Elementy(xml, "REJESTR_SPRZEDAZY_VAT").Concat(Probka.Elementy(xml, "REJESTR_ZAKUPU_VAT")));
+            Assert.Equal("Handel", Probka.Element(wpis, "MODUL"));
             Assert.Equal(formaZapisana, Probka.Element(wpis, "FORMA_PLATNOSCI"));
             Assert.Equal(kierunek, Probka.Element(wpis, "KIERUNEK"));
             Assert.Equal("423", Probka.Element(wpis, "KWOTA_PLAT"));

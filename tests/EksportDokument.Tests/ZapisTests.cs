@@ -60,6 +60,7 @@ namespace EksportDokument.Tests
             string[] linie = Linie(sciezka, 1250);
             Assert.Contains("TYP=Dokument magazynowy", linie);
             Assert.Contains("NUMER DOKUMENTU=FV/12/2024", linie);
+            Assert.Contains("NUMER FAKTURY=FV/12/2024", linie);
             Assert.Contains("KONTRAHENT-NIP=5250000003", linie);
             Assert.Equal(new[] { $"NETTO-23={300.00M:N2}", $"VAT-23={69.00M:N2}", $"NETTO-8={50.00M:N2}", $"VAT-8={4.00M:N2}" },
                 linie.Where(l => l.StartsWith("NETTO-") || l.StartsWith("VAT-")));
@@ -84,8 +85,11 @@ namespace EksportDokument.Tests
             XDocument xml = XDocument.Load(Probka.Zapisz(Probka.Faktura(), TypyPZ.OptimaXml2, "xml"));
 
             Assert.Equal(new[] { "5250000002", "5250000003" }, Probka.Elementy(xml, "AKRONIM").Select(e => e.Value));
+            Assert.Equal(new[] { "BazaZrodlowa", "BazaZrodlowa", "BazaZrodlowa" }, Probka.Elementy(xml, "BAZA_ZRD_ID").Select(e => e.Value));
+            Assert.Equal(new[] { "BazaDocelowa", "BazaDocelowa", "BazaDocelowa" }, Probka.Elementy(xml, "BAZA_DOC_ID").Select(e => e.Value));
             XElement rejestr = Probka.Elementy(xml, "REJESTR_SPRZEDAZY_VAT").Single();
             Assert.Equal("FV/12/2024", Probka.Element(rejestr, "NUMER"));
+            Assert.Equal("Handel", Probka.Element(rejestr, "MODUL"));
             Assert.Equal("5250000002", Probka.Element(rejestr, "PODMIOT_NIP"));
             Assert.Equal("5250000003", Probka.Element(rejestr, "PLATNIK_NIP"));
             Assert.Equal(new[] { "100.00", "200.00", "50.00" }, Probka.Elementy(rejestr, "NETTO").Select(e => e.Value));
