@@ -6,12 +6,24 @@ namespace EksportDokument
 {
     public class DbScan
     {
+        private readonly OdbcConnection polaczenie;
+
+        /// <summary>
+        /// Reads the store database through the caller's connection; a closed connection is
+        /// opened and closed again by each read.
+        /// </summary>
+        public DbScan(OdbcConnection polaczenie)
+        {
+            this.polaczenie = polaczenie;
+        }
+
         public DataTable Dokument_Get(int id)
         {
             try
             {
                 OdbcCommand command = new OdbcCommand
                 {
+                    Connection = polaczenie,
                     CommandText =
                     @"
 SELECT CONCAT(DOWOD, DOWODNR) AS numer, data, datz AS terminzaplaty, d.kwota, d.formapl AS formaplatnosci
@@ -47,6 +59,7 @@ FROM dokument d WHERE id = ?"
                 // by zero. Example: przych 0, rozch 4, rozwart 100 gives ilosc -4, cena -25.
                 OdbcCommand command = new OdbcCommand
                 {
+                    Connection = polaczenie,
                     CommandText =
                     @"SELECT
 o.idd, o.data, o.ind_typ, o.przych - o.rozch AS ilosc, o.rozwart / (o.przych - o.rozch) AS cena, o.rozwart, t.nazw_mat, t.grupa, t.jm, t.sww, t.pasek, o.vat
