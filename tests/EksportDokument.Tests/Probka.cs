@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 using Xunit;
 
@@ -102,6 +103,11 @@ namespace EksportDokument.Tests
             string zapisana = pz.Zapisz(sciezka, typ);
             Assert.Equal(Path.ChangeExtension(sciezka, rozszerzenie), zapisana);
             return zapisana;
+        }
+
+        public static string[] Linie(string plik, int stronaKodowa = 1250)
+        {
+            return File.ReadAllLines(plik, Encoding.GetEncoding(stronaKodowa));
         }
 
         public static IEnumerable<XElement> Elementy(XContainer xml, string nazwa)

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Xml.Linq;
 using Xunit;
 
@@ -11,11 +9,6 @@ namespace EksportDokument.Tests
     /// </summary>
     public class RegulyZapisuTests
     {
-        private static string[] Linie(string plik)
-        {
-            return File.ReadAllLines(plik, Encoding.GetEncoding(1250));
-        }
-
         [Fact]
         public void Symfonia_konto_na_K_dostaje_symbol_platnika()
         {
@@ -23,7 +16,7 @@ namespace EksportDokument.Tests
             pz.Naglowek.KontaKsiegowe = new KontaKsiegoweDokumentu { Brutto = "201-K", Netto = "730", Vat = "221" };
             pz.Naglowek.KsiegowanieGotowkaKarta = new KontaKsiegoweDokumentu { SymbolFaktury = new[] { "T" }, Brutto = "100", Netto = "201-K" };
 
-            string[] linie = Linie(Probka.Zapisz(pz, TypyPZ.Symfonia, "txt"));
+            string[] linie = Probka.Linie(Probka.Zapisz(pz, TypyPZ.Symfonia, "txt"));
 
             Assert.Equal(new[] { "201-KP1", "730", "221", "100", "201-KP1" },
                 linie.Where(l => l.StartsWith("\t\tkonto =")).Select(l => l.Substring(9)));
@@ -34,7 +27,7 @@ namespace EksportDokument.Tests
         [Fact]
         public void Symfonia_bez_konta_brutto_zapisuje_jeden_zapis_netto()
         {
-            string[] linie = Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.Symfonia, "txt"));
+            string[] linie = Probka.Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.Symfonia, "txt"));
 
             Assert.Single(linie, "\tZapis {");
             Assert.Contains("\t\tkonto =7", linie);
@@ -83,7 +76,7 @@ namespace EksportDokument.Tests
             PzDO pz = Probka.Faktura();
             pz.Naglowek.CzyFaktura = false;
 
-            string[] linie = Linie(Probka.Zapisz(pz, TypyPZ.MalaKsiegowosc, "ini"));
+            string[] linie = Probka.Linie(Probka.Zapisz(pz, TypyPZ.MalaKsiegowosc, "ini"));
 
             Assert.Contains("KONTRAHENT=DETALISTA", linie);
             Assert.Contains("KONTRAHENT-NIP=", linie);
@@ -99,7 +92,7 @@ namespace EksportDokument.Tests
             pz.Pozycje[2].VatSymbol = "Z";
             pz.Pozycje[2].Vat = 0;
 
-            string[] linie = Linie(Probka.Zapisz(pz, TypyPZ.MalaKsiegowosc, "ini"));
+            string[] linie = Probka.Linie(Probka.Zapisz(pz, TypyPZ.MalaKsiegowosc, "ini"));
 
             Assert.Equal(new[] { "NETTO-00=100.00", "NETTO ZWOLNIONE=200.00", "NETTO-0=50.00" },
                 linie.Where(l => l.StartsWith("NETTO")));
@@ -128,7 +121,7 @@ namespace EksportDokument.Tests
             PzDO pz = Probka.Faktura();
             pz.Naglowek.TypDokumentu = TypDokumentu.DS;
 
-            Assert.All(Linie(Probka.Zapisz(pz, TypyPZ.SpolemHermes, "txt")), l => Assert.Contains(":+:D:", l));
+            Assert.All(Probka.Linie(Probka.Zapisz(pz, TypyPZ.SpolemHermes, "txt")), l => Assert.Contains(":+:D:", l));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Xunit;
@@ -12,11 +11,6 @@ namespace EksportDokument.Tests
     /// </summary>
     public class ZapisTests
     {
-        private static string[] Linie(string plik, int stronaKodowa)
-        {
-            return File.ReadAllLines(plik, Encoding.GetEncoding(stronaKodowa));
-        }
-
         [Fact]
         public void Insignum_zapisuje_fakture_xml()
         {
@@ -36,7 +30,7 @@ namespace EksportDokument.Tests
         [Fact]
         public void MalaKsiegowosc_zapisuje_dokument_ksiegowy_ini()
         {
-            string[] linie = Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.MalaKsiegowosc, "ini"), 1250);
+            string[] linie = Probka.Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.MalaKsiegowosc, "ini"), 1250);
 
             Assert.Equal("[Dokument 1]", linie[0]);
             Assert.Contains("TYP=Dokument księgowy", linie);
@@ -57,7 +51,7 @@ namespace EksportDokument.Tests
             Assert.True(EksportHelper.PZMalaKsiegowoscMagazyn(ref sciezka, pz));
 
             Assert.EndsWith(".ini", sciezka);
-            string[] linie = Linie(sciezka, 1250);
+            string[] linie = Probka.Linie(sciezka, 1250);
             Assert.Contains("TYP=Dokument magazynowy", linie);
             Assert.Contains("NUMER DOKUMENTU=FV/12/2024", linie);
             Assert.Contains("NUMER FAKTURY=FV/12/2024", linie);
@@ -69,7 +63,7 @@ namespace EksportDokument.Tests
         [Fact]
         public void Symfonia_zapisuje_dokument_txt()
         {
-            string[] linie = Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.Symfonia, "txt"), 1250);
+            string[] linie = Probka.Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.Symfonia, "txt"), 1250);
 
             Assert.Contains("\tnumer_obcy =FV/12/2024", linie);
             Assert.Contains("\tnip =5250000003", linie);
@@ -138,7 +132,7 @@ namespace EksportDokument.Tests
         [Fact]
         public void SpolemHermes_zapisuje_linie_pozycji()
         {
-            string[] linie = Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.SpolemHermes, "txt"), 1250);
+            string[] linie = Probka.Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.SpolemHermes, "txt"), 1250);
 
             Assert.Equal(new[]
             {
@@ -151,7 +145,7 @@ namespace EksportDokument.Tests
         [Fact]
         public void Magnat_zapisuje_plik_w_stronie_852()
         {
-            string[] linie = Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.Magnat, "txt"), 852);
+            string[] linie = Probka.Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.Magnat, "txt"), 852);
 
             Assert.Equal(new[]
             {
