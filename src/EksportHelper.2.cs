@@ -86,7 +86,7 @@ namespace EksportDokument
                         writer.WriteLine("\tkhid = " + pz.Platnik.Symbol);
                         writer.WriteLine("\tkhkod = " + pz.Platnik.Symbol);
                         writer.WriteLine("\tkhnazwa = " + pz.Platnik.NazwaPelna);
-                        writer.WriteLine("\tkhadres = " + pz.Platnik.Miasto);
+                        writer.WriteLine("\tkhadres = " + pz.Platnik.Ulica);
                         writer.WriteLine("\tkhdom = " + pz.Platnik.NumerDomu);
                         writer.WriteLine("\tkhlokal = " + pz.Platnik.NumerLokalu);
                         writer.WriteLine("\tkhmiasto = " + pz.Platnik.Miasto);
@@ -428,7 +428,7 @@ namespace EksportDokument
                                 // The VAT in the register is calculated as gross minus net of the
                                 // group, not taken from the items' own VAT values.
                                 writer.WriteLine(string.Format(numberSeparator, "\t\tvat{1} ={0:N2}", pozycja.brutto - pozycja.netto, iterator));
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", pozycja.stawka, iterator++));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", pozycja.vat, iterator++));
                             }
                         else
                         {
@@ -443,7 +443,7 @@ namespace EksportDokument
                                 writer.WriteLine(string.Format(numberSeparator, "\t\tbrutto{1} ={0:N2}", pozycja.brutto, iterator));
                                 writer.WriteLine(string.Format(numberSeparator, "\t\tnetto{1} ={0:N2}", pozycja.netto, iterator));
                                 writer.WriteLine(string.Format(numberSeparator, "\t\tvat{1} ={0:N2}", pozycja.brutto - pozycja.netto, iterator));
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", pozycja.stawka, iterator++));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", pozycja.vat, iterator++));
                             }
                         }
                         // The totals come from the header and are not recomputed from the grouped

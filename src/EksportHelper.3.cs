@@ -314,12 +314,9 @@ public partial class EksportHelper {
             // Only FS documents are written as sales entries. Each register section repeats its
             // own version and database header because each one is closed separately.
             foreach (var oi in pzty.AsEnumerable().Where(x => x.Naglowek.TypDokumentu == TypDokumentu.FS)) {
-                // This overwrites the document's own field. Only "T" maps to "przelew"; every
-                // other value, including null, becomes "gotówka". Because the caller's objects are
-                // mutated, a second export of the same objects would map "przelew" itself to
-                // "gotówka".
-                if (oi.Naglowek.FormaPlatnosci == "T")
-                    oi.Naglowek.FormaPlatnosci = "przelew"; else oi.Naglowek.FormaPlatnosci = "gotówka";
+                // Only "T" maps to "przelew"; every other value, including null, becomes "gotówka".
+                // The document's own field is left as it is.
+                string formaPlatnosci = oi.Naglowek.FormaPlatnosci == "T" ? "przelew" : "gotówka";
                 xml.WriteStartElement("REJESTR_SPRZEDAZY_VAT");
 
                 xml.WriteStartElement("ID_ZRODLA");
@@ -495,8 +492,8 @@ public partial class EksportHelper {
 
                 xml.WriteStartElement("FORMA_PLATNOSCI");
                 // Because of the mapping at the start of this loop, this is always "przelew" or
-                // "gotówka", so the null fallback never applies.
-                xml.WriteCData(oi.Naglowek.FormaPlatnosci ?? "");
+                // "gotówka".
+                xml.WriteCData(formaPlatnosci);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("FORMA_PLATNOSCI_ID");
@@ -686,7 +683,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("FORMA_PLATNOSCI_PLAT");
-                    xml.WriteCData(oi.Naglowek.FormaPlatnosci ?? "");
+                    xml.WriteCData(formaPlatnosci);
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("FORMA_PLATNOSCI_ID_PLAT");
@@ -821,10 +818,9 @@ public partial class EksportHelper {
             xml.WriteEndElement();
 
             // Only FZ documents become purchase entries. The payment-form mapping that follows
-            // mutates the document in the same way as in the sales section.
+            // is the same as in the sales section.
             foreach (var oi in pzty.AsEnumerable().Where(x => x.Naglowek.TypDokumentu == TypDokumentu.FZ)) {
-                if (oi.Naglowek.FormaPlatnosci == "T")
-                    oi.Naglowek.FormaPlatnosci = "przelew"; else oi.Naglowek.FormaPlatnosci = "gotówka";
+                string formaPlatnosci = oi.Naglowek.FormaPlatnosci == "T" ? "przelew" : "gotówka";
                 xml.WriteStartElement("REJESTR_ZAKUPU_VAT");
 
                 xml.WriteStartElement("ID_ZRODLA");
@@ -998,7 +994,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("FORMA_PLATNOSCI");
-                xml.WriteCData(oi.Naglowek.FormaPlatnosci ?? "");
+                xml.WriteCData(formaPlatnosci);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("FORMA_PLATNOSCI_ID");
@@ -1177,7 +1173,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("FORMA_PLATNOSCI_PLAT");
-                    xml.WriteCData(oi.Naglowek.FormaPlatnosci ?? "");
+                    xml.WriteCData(formaPlatnosci);
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("FORMA_PLATNOSCI_ID_PLAT");

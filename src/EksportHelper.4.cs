@@ -192,7 +192,7 @@ namespace EksportDokument
                     xml.WriteStartElement("Document-OrderResponse");
                     xml.WriteStartElement("OrderResponse-Header");
                     xml.WriteStartElement("OrderResponseType");
-                    xml.WriteString(dokument.Naglowek.Numer);
+                    xml.WriteString(@"231"); //231 = odpowiedź na zamówienie
                     xml.WriteEndElement();
                     xml.WriteStartElement("OrderResponseNumber");
                     xml.WriteString(dokument.Naglowek.Numer);
@@ -311,7 +311,7 @@ namespace EksportDokument
                     xml.WriteValue(counter);
                     xml.WriteEndElement();
                     xml.WriteStartElement("TotalOrderedAmount");
-                    xml.WriteValue(dokument.Pozycje.Sum(s => s.Cena));
+                    xml.WriteValue(dokument.Pozycje.Sum(s => s.IloscZamawiana));
                     xml.WriteEndElement();
                     xml.WriteEndElement();
                     #endregion
@@ -550,9 +550,9 @@ namespace EksportDokument
             var doRozdzielenia = new List<PzPozycjaDO>();
             foreach (var pozycja in pz.Pozycje)
             {
-                // The pattern removes only a leading run of characters from the bracket class.
+                // The pattern removes only a leading run of the marker characters *, $ and -.
                 // Characters later in the name are kept.
-                var regex = new Regex(@"^[\*\$\-{1,2}]*");
+                var regex = new Regex(@"^[\*\$\-]*");
                 pozycja.Nazwa = regex.Replace(pozycja.Nazwa, "");
                 // Without a VatSymbol, the position keeps the Vat value it already has.
                 if (pozycja.VatSymbol != null)

@@ -306,9 +306,8 @@ namespace EksportDokument
             XmlElement order_line = order["Order-Lines"];
             
             List<PzPozycjaDO> pozycje = new List<PzPozycjaDO>();
-            // Only "Line" children count; whitespace or comment nodes in the list are
-            // XmlElement-incompatible and would break the foreach cast.
-            foreach (XmlElement line in order_line.ChildNodes)
+            // Only "Line" children count; comment and other nodes in the list are skipped.
+            foreach (XmlNode line in order_line.ChildNodes)
             {
                 if (line.Name != "Line") continue;
                 XmlElement line_item = line["Line-Item"];

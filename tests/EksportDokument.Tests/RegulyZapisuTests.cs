@@ -35,6 +35,19 @@ namespace EksportDokument.Tests
             Assert.Contains("\t\topis =Usługa", linie);
         }
 
+        [Fact]
+        public void Symfonia_zerowe_brutto_dzieli_rejestr_na_zaliczki_i_reszte()
+        {
+            PzDO pz = Probka.Faktura();
+            pz.Naglowek.WartoscBrutto = 0;
+            pz.Naglowek.SymbolTowaruZaliczki = new[] { "T1" };
+
+            string[] linie = Probka.Linie(Probka.Zapisz(pz, TypyPZ.Symfonia, "txt"));
+
+            Assert.Equal(new[] { "netto1 =100.00", "stawka1 =23", "netto2 =200.00", "stawka2 =23", "netto3 =50.00", "stawka3 =8" },
+                linie.Where(l => l.StartsWith("\t\tnetto") || l.StartsWith("\t\tstawka")).Select(l => l.Trim()));
+        }
+
         [Theory]
         [InlineData(TypDokumentu.FS, "T", 423, "REJESTR_SPRZEDAZY_VAT", "przelew", "przychód")]
         [InlineData(TypDokumentu.FS, null, -423, "REJESTR_SPRZEDAZY_VAT", "gotówka", "rozchód")]

@@ -69,8 +69,9 @@ namespace EksportDokument.Tests
             Assert.Contains("\tnip =5250000003", linie);
             Assert.Contains("\tnazwa =Faktura Sprzedaży", linie);
             Assert.Contains("\tkwota =423.00", linie);
-            Assert.Equal(new[] { "brutto1 =369.00", "netto1 =300.00", "vat1 =69.00", "brutto2 =54.00", "netto2 =50.00", "vat2 =4.00" },
-                linie.Where(l => Regex.IsMatch(l, @"^\t\t(brutto|netto|vat)\d")).Select(l => l.Trim()));
+            Assert.Equal(new[] { "brutto1 =369.00", "netto1 =300.00", "vat1 =69.00", "stawka1 =23",
+                    "brutto2 =54.00", "netto2 =50.00", "vat2 =4.00", "stawka2 =8" },
+                linie.Where(l => Regex.IsMatch(l, @"^\t\t(brutto|netto|vat|stawka)\d")).Select(l => l.Trim()));
         }
 
         [Fact]
@@ -110,12 +111,13 @@ namespace EksportDokument.Tests
         {
             XDocument xml = XDocument.Load(Probka.Zapisz(Probka.Faktura(), TypyPZ.EcodXmlOrderResponse, "xml"));
 
+            Assert.Equal("231", Probka.Element(xml, "OrderResponseType"));
             Assert.Equal("FV/12/2024", Probka.Element(xml, "OrderResponseNumber"));
             Assert.Equal("W1", Probka.Element(xml.Root.Element("OrderResponse-Parties").Element("Seller"), "ILN"));
             Assert.Equal(new[] { "3", "5", "11" }, Probka.Elementy(xml, "OrderedQuantity").Select(e => e.Value));
             Assert.Equal(new[] { "2", "4", "10" }, Probka.Elementy(xml, "QuantityToBeDelivered").Select(e => e.Value));
             Assert.Equal(new[] { "50.00", "50.00", "5.00" }, Probka.Elementy(xml, "OrderedUnitNetPrice").Select(e => e.Value));
-            Assert.Equal("105.00", Probka.Element(xml, "TotalOrderedAmount"));
+            Assert.Equal("19", Probka.Element(xml, "TotalOrderedAmount"));
         }
 
         [Fact]
