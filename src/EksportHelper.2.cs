@@ -346,9 +346,9 @@ namespace EksportDokument
                             }
 
                             // A settlement pair is written only when the payment form is matched
-                            // by SymbolFaktury.Contains. It is also only reached when a gross
-                            // account is configured.
-                            if (pz.Naglowek.KsiegowanieGotowkaKarta.SymbolFaktury.Contains(pz.Naglowek.FormaPlatnosci))
+                            // by SymbolFaktury, which is null when no cash or card posting is set.
+                            // It is also only reached when a gross account is configured.
+                            if (pz.Naglowek.KsiegowanieGotowkaKarta.SymbolFaktury != null && pz.Naglowek.KsiegowanieGotowkaKarta.SymbolFaktury.Contains(pz.Naglowek.FormaPlatnosci))
                             {
 
                                 // The same "K" suffix rule as for the gross account applies to

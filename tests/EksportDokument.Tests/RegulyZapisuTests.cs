@@ -25,6 +25,18 @@ namespace EksportDokument.Tests
         }
 
         [Fact]
+        public void Symfonia_konto_brutto_bez_ksiegowania_gotowki_nie_zapisuje_rozliczenia()
+        {
+            PzDO pz = Probka.Faktura();
+            pz.Naglowek.KontaKsiegowe = new KontaKsiegoweDokumentu { Brutto = "201", Netto = "730", Vat = "221" };
+            string plik = Probka.Sciezka();
+
+            Assert.True(EksportHelper.PZSymfonia(ref plik, pz));
+            Assert.Equal(new[] { "201", "730", "221" },
+                Probka.Linie(plik).Where(l => l.StartsWith("\t\tkonto =")).Select(l => l.Substring(9)));
+        }
+
+        [Fact]
         public void Symfonia_bez_konta_brutto_zapisuje_jeden_zapis_netto()
         {
             string[] linie = Probka.Linie(Probka.Zapisz(Probka.Faktura(), TypyPZ.Symfonia, "txt"));
