@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using EksportDokument;
 using System.Globalization;
 
 namespace EksportDokument
@@ -81,7 +80,7 @@ namespace EksportDokument
 
                         writer.WriteLine("Dokument {");
 
-                        writer.WriteLine(string.Format(numberSeparator, "\tkodKH ={0}", pz.Platnik.Symbol)); ;
+                        writer.WriteLine(string.Format(numberSeparator, "\tkodKH ={0}", pz.Platnik.Symbol));
                         writer.WriteLine(string.Format(numberSeparator, "\tkodOdKH ={0}", pz.Platnik.Symbol));
                         writer.WriteLine("\tkhid = " + pz.Platnik.Symbol);
                         writer.WriteLine("\tkhkod = " + pz.Platnik.Symbol);
@@ -119,8 +118,8 @@ namespace EksportDokument
                         {
                             // When the invoice is not a correction, the correction keys are still
                             // written, with empty values.
-                            writer.WriteLine(string.Format(numberSeparator, "\tNazwaKor =", new object[] { }));
-                            writer.WriteLine(string.Format(numberSeparator, "\tDataKor =", new object[] { }));
+                            writer.WriteLine("\tNazwaKor =");
+                            writer.WriteLine("\tDataKor =");
                         }
                         // A correction with a non-negative net value is registered on the sale
                         // date. All other documents are registered on the issue date.
@@ -420,30 +419,30 @@ namespace EksportDokument
                         // With a non-zero gross value, the register has one line set per VAT
                         // symbol. The suffix numbers them as brutto1, netto1, brutto2 and so on.
                         if (pz.Naglowek.WartoscBrutto != 0)
-                            foreach (var pozycja in pz.Pozycje.AsEnumerable().
-                            GroupBy(x => x.VatSymbol, (key, value) => new { stawka = key, vat = value.Max(x => x.Vat), netto = value.Sum(x => x.WartoscNetto), brutto = value.Sum(x => x.WartoscBrutto) }))
+                            foreach (var grupa in pz.Pozycje.AsEnumerable().
+                            GroupBy(x => x.VatSymbol, (key, value) => new { symbol = key, stawka = value.Max(x => x.Vat), netto = value.Sum(x => x.WartoscNetto), brutto = value.Sum(x => x.WartoscBrutto) }))
                             {
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tbrutto{1} ={0:N2}", pozycja.brutto, iterator));
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tnetto{1} ={0:N2}", pozycja.netto, iterator));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tbrutto{1} ={0:N2}", grupa.brutto, iterator));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tnetto{1} ={0:N2}", grupa.netto, iterator));
                                 // The VAT in the register is calculated as gross minus net of the
                                 // group, not taken from the items' own VAT values.
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tvat{1} ={0:N2}", pozycja.brutto - pozycja.netto, iterator));
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", pozycja.vat, iterator++));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tvat{1} ={0:N2}", grupa.brutto - grupa.netto, iterator));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", grupa.stawka, iterator++));
                             }
                         else
                         {
                             // With a zero gross value, items are also split by whether they are
                             // advances. Advance lines and the remaining lines of the same rate
                             // then appear as separate numbered sets.
-                            foreach (var pozycja in
+                            foreach (var grupa in
                             pz.Pozycje.AsEnumerable().
-                            GroupBy(x => new { stawka = x.VatSymbol, isZaliczka = pz.Naglowek.SymbolTowaruZaliczki != null && pz.Naglowek.SymbolTowaruZaliczki.Contains(x.Symbol) },
-                            (key, value) => new { stawka = key, vat = value.Max(x => x.Vat), netto = value.Sum(x => x.WartoscNetto), brutto = value.Sum(x => x.WartoscBrutto) }))
+                            GroupBy(x => new { symbol = x.VatSymbol, isZaliczka = pz.Naglowek.SymbolTowaruZaliczki != null && pz.Naglowek.SymbolTowaruZaliczki.Contains(x.Symbol) },
+                            (key, value) => new { klucz = key, stawka = value.Max(x => x.Vat), netto = value.Sum(x => x.WartoscNetto), brutto = value.Sum(x => x.WartoscBrutto) }))
                             {
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tbrutto{1} ={0:N2}", pozycja.brutto, iterator));
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tnetto{1} ={0:N2}", pozycja.netto, iterator));
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tvat{1} ={0:N2}", pozycja.brutto - pozycja.netto, iterator));
-                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", pozycja.vat, iterator++));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tbrutto{1} ={0:N2}", grupa.brutto, iterator));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tnetto{1} ={0:N2}", grupa.netto, iterator));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tvat{1} ={0:N2}", grupa.brutto - grupa.netto, iterator));
+                                writer.WriteLine(string.Format(numberSeparator, "\t\tstawka{1} ={0:N0}", grupa.stawka, iterator++));
                             }
                         }
                         // The totals come from the header and are not recomputed from the grouped
@@ -467,7 +466,7 @@ namespace EksportDokument
                 }
                 result = true;
             }
-            catch (Exception ex) { result = false; }
+            catch (Exception) { result = false; }
             return result;
         }
     }
