@@ -19,7 +19,6 @@ public partial class EksportHelper {
         // example, "raport.csv" becomes "raport.xml", and a path with no extension gets ".xml"
         // appended.
         plik = Path.ChangeExtension(plik, "xml");
-        string outputFile = plik;
         // UTF8Encoding(false) writes no byte-order mark, so the file starts directly with the XML
         // declaration. CheckCharacters makes the writer throw on characters that XML does not
         // allow, rather than emitting a file the importer would reject.
@@ -30,7 +29,7 @@ public partial class EksportHelper {
 
         // The file is created and truncated before the empty check. An empty call therefore still
         // overwrites any earlier file with an empty one and reports success.
-        using (XmlWriter xml = XmlWriter.Create(outputFile, xmlWriterSettings)) {
+        using (XmlWriter xml = XmlWriter.Create(plik, xmlWriterSettings)) {
             // This guard must stay ahead of every pzty[0] access below, since those would throw on
             // an empty array.
             if (pzty.Length == 0) return true;
@@ -313,51 +312,51 @@ public partial class EksportHelper {
 
             // Only FS documents are written as sales entries. Each register section repeats its
             // own version and database header because each one is closed separately.
-            foreach (var oi in pzty.AsEnumerable().Where(x => x.Naglowek.TypDokumentu == TypDokumentu.FS)) {
+            foreach (var pz in pzty.AsEnumerable().Where(x => x.Naglowek.TypDokumentu == TypDokumentu.FS)) {
                 // Only "T" maps to "przelew"; every other value, including null, becomes "gotówka".
                 // The document's own field is left as it is.
-                string formaPlatnosci = oi.Naglowek.FormaPlatnosci == "T" ? "przelew" : "gotówka";
+                string formaPlatnosci = pz.Naglowek.FormaPlatnosci == "T" ? "przelew" : "gotówka";
                 xml.WriteStartElement("REJESTR_SPRZEDAZY_VAT");
 
                 xml.WriteStartElement("ID_ZRODLA");
                 // ID_ZRODLA carries the source document Id for each entry, while parties were
                 // written with an empty ID_ZRODLA.
-                xml.WriteCData(oi.Naglowek.Id);
+                xml.WriteCData(pz.Naglowek.Id);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("MODUL");
-                xml.WriteString(oi.OptimaModul);
+                xml.WriteString(pz.OptimaModul);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("REJESTR");
-                xml.WriteCData(oi.OptimaRejestrSprzedaz);
+                xml.WriteCData(pz.OptimaRejestrSprzedaz);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_WYSTAWIENIA");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_SPRZEDAZY");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataSprzedazy));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataSprzedazy));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("TERMIN");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.TerminZaplaty));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.TerminZaplaty));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NUMER");
-                xml.WriteCData(oi.Naglowek.Numer ?? "");
+                xml.WriteCData(pz.Naglowek.Numer ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KOREKTA");
-                xml.WriteString(oi.Naglowek.CzyKorekta ? "Tak" : "Nie");
+                xml.WriteString(pz.Naglowek.CzyKorekta ? "Tak" : "Nie");
                 xml.WriteEndElement();
 
                 // KOREKTA_NUMER is emitted only for corrections, so the element is absent rather
                 // than empty on ordinary documents.
-                if (oi.Naglowek.CzyKorekta) {
+                if (pz.Naglowek.CzyKorekta) {
                     xml.WriteStartElement("KOREKTA_NUMER");
-                    xml.WriteCData(oi.Naglowek.PierwotnyNumer);
+                    xml.WriteCData(pz.Naglowek.PierwotnyNumer);
                     xml.WriteEndElement();
                 }
 
@@ -382,7 +381,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("IDENTYFIKATOR_KSIEGOWY");
-                xml.WriteCData(oi.Naglowek.Numer ?? "");
+                xml.WriteCData(pz.Naglowek.Numer ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("TYP_PODMIOTU");
@@ -393,7 +392,7 @@ public partial class EksportHelper {
                 // PODMIOT, PODMIOT_NIP and NIP all repeat the receiver's NIP, which matches the
                 // acronym given to that party in KONTRAHENCI. On sales entries NIP_KRAJ is "PL",
                 // while purchase entries leave it empty.
-                xml.WriteCData(oi.Odbiorca.Nip ?? "");
+                xml.WriteCData(pz.Odbiorca.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PODMIOT_ID");
@@ -401,19 +400,19 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PODMIOT_NIP");
-                xml.WriteCData(oi.Odbiorca.Nip ?? "");
+                xml.WriteCData(pz.Odbiorca.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NAZWA1");
-                xml.WriteCData(oi.Odbiorca.NazwaL1 ?? "");
+                xml.WriteCData(pz.Odbiorca.NazwaL1 ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NAZWA2");
-                xml.WriteCData(oi.Odbiorca.NazwaL2 ?? "");
+                xml.WriteCData(pz.Odbiorca.NazwaL2 ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NAZWA3");
-                xml.WriteCData(oi.Odbiorca.NazwaL3 ?? "");
+                xml.WriteCData(pz.Odbiorca.NazwaL3 ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NIP_KRAJ");
@@ -421,7 +420,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NIP");
-                xml.WriteCData(oi.Odbiorca.Nip ?? "");
+                xml.WriteCData(pz.Odbiorca.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KRAJ");
@@ -441,23 +440,23 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("ULICA");
-                xml.WriteCData(oi.Odbiorca.Ulica ?? "");
+                xml.WriteCData(pz.Odbiorca.Ulica ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NR_DOMU");
-                xml.WriteCData(oi.Odbiorca.NumerDomu ?? "");
+                xml.WriteCData(pz.Odbiorca.NumerDomu ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NR_LOKALU");
-                xml.WriteCData(oi.Odbiorca.NumerLokalu ?? "");
+                xml.WriteCData(pz.Odbiorca.NumerLokalu ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("MIASTO");
-                xml.WriteCData(oi.Odbiorca.Miasto ?? "");
+                xml.WriteCData(pz.Odbiorca.Miasto ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KOD_POCZTOWY");
-                xml.WriteCData(oi.Odbiorca.KodPocztowy ?? "");
+                xml.WriteCData(pz.Odbiorca.KodPocztowy ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("POCZTA");
@@ -475,7 +474,7 @@ public partial class EksportHelper {
                 xml.WriteStartElement("PLATNIK");
                 // The payer is referenced through its NIP as the acronym, the same way as the
                 // receiver above.
-                xml.WriteCData(oi.Platnik.Nip ?? "");
+                xml.WriteCData(pz.Platnik.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PLATNIK_ID");
@@ -483,7 +482,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PLATNIK_NIP");
-                xml.WriteCData(oi.Platnik.Nip ?? "");
+                xml.WriteCData(pz.Platnik.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("OPIS");
@@ -520,7 +519,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_KURSU");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KURS_DO_KSIEGOWANIA");
@@ -540,7 +539,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_KURSU_2");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PLATNOSC_VAT_W_PLN");
@@ -556,8 +555,8 @@ public partial class EksportHelper {
                 // Line items are preferred when the collection is present at all, even if it is
                 // empty. An empty, non-null Pozycje writes no POZYCJA and skips the PodsumaVat
                 // fallback entirely; PodsumaVat is used only when Pozycje is null.
-                if (oi.Pozycje != null) {
-                    foreach (PzPozycjaDO item in oi.Pozycje) {
+                if (pz.Pozycje != null) {
+                    foreach (PzPozycjaDO item in pz.Pozycje) {
                         xml.WriteStartElement("POZYCJA");
 
                         xml.WriteStartElement("STAWKA_VAT");
@@ -610,11 +609,11 @@ public partial class EksportHelper {
                 else {
                     // This summary fallback assumes PodsumaVat is non-null whenever Pozycje is
                     // null.
-                    foreach (PzPodsumaVatDO ji in oi.Naglowek.PodsumaVat) {
+                    foreach (PzPodsumaVatDO podsuma in pz.Naglowek.PodsumaVat) {
                         xml.WriteStartElement("POZYCJA");
 
                         xml.WriteStartElement("STAWKA_VAT");
-                        xml.WriteValue(ji.StawkaVat);
+                        xml.WriteValue(podsuma.StawkaVat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("STATUS_VAT");
@@ -622,27 +621,27 @@ public partial class EksportHelper {
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("NETTO");
-                        xml.WriteValue(ji.Netto);
+                        xml.WriteValue(podsuma.Netto);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("VAT");
-                        xml.WriteValue(ji.Vat);
+                        xml.WriteValue(podsuma.Vat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("NETTO_SYS");
-                        xml.WriteValue(ji.Netto);
+                        xml.WriteValue(podsuma.Netto);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("VAT_SYS");
-                        xml.WriteValue(ji.Vat);
+                        xml.WriteValue(podsuma.Vat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("NETTO_SYS2");
-                        xml.WriteValue(ji.Netto);
+                        xml.WriteValue(podsuma.Netto);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("VAT_SYS2");
-                        xml.WriteValue(ji.Vat);
+                        xml.WriteValue(podsuma.Vat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("RODZAJ_SPRZEDAZY");
@@ -663,14 +662,14 @@ public partial class EksportHelper {
                 xml.WriteStartElement("PLATNOSCI");
                 // A zero gross value writes an empty PLATNOSCI element. Otherwise exactly one
                 // payment is written, for the whole gross amount.
-                if (oi.Naglowek.WartoscBrutto != 0) {
+                if (pz.Naglowek.WartoscBrutto != 0) {
                     // On sales, a positive gross value is income ("przychód") and a negative one,
                     // such as a correcting document, is expense ("rozchód"). The amount is always
                     // written as a non-negative value; for example, a gross of -123.45 gives
                     // KWOTA_PLAT 123.45 with KIERUNEK "rozchód". The purchase section reverses
                     // this mapping.
-                    string kierunek = oi.Naglowek.WartoscBrutto > 0 ? "przychód" : "rozchód";
-                    decimal kwota = oi.Naglowek.WartoscBrutto > 0 ? oi.Naglowek.WartoscBrutto : oi.Naglowek.WartoscBrutto * -1;
+                    string kierunek = pz.Naglowek.WartoscBrutto > 0 ? "przychód" : "rozchód";
+                    decimal kwota = pz.Naglowek.WartoscBrutto > 0 ? pz.Naglowek.WartoscBrutto : pz.Naglowek.WartoscBrutto * -1;
 
                     xml.WriteStartElement("PLATNOSC");
 
@@ -679,7 +678,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("TERMIN_PLAT");
-                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.TerminZaplaty));
+                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.TerminZaplaty));
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("FORMA_PLATNOSCI_PLAT");
@@ -736,7 +735,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("DATA_KURSU_PLAT");
-                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("WALUTA_DOK");
@@ -748,7 +747,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLATNOSC_PODMIOT");
-                    xml.WriteCData(oi.Platnik.Nip ?? "");
+                    xml.WriteCData(pz.Platnik.Nip ?? "");
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLATNOSC_PODMIOT_ID");
@@ -756,7 +755,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLATNOSC_PODMIOT_NIP");
-                    xml.WriteCData(oi.Platnik.Nip ?? "");
+                    xml.WriteCData(pz.Platnik.Nip ?? "");
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLAT_ELIXIR_O1");
@@ -783,9 +782,9 @@ public partial class EksportHelper {
                 // its enum name through string interpolation, so renaming a JPK_V7 member changes
                 // the code that is exported. A null list would throw here. Purchase entries never
                 // write JPK codes.
-                if (oi.Naglowek.JPK_V7.Count > 0) {
+                if (pz.Naglowek.JPK_V7.Count > 0) {
                     xml.WriteStartElement("KODY_JPK");
-                    foreach (JPK_V7 jpkV7 in oi.Naglowek.JPK_V7) {
+                    foreach (JPK_V7 jpkV7 in pz.Naglowek.JPK_V7) {
                         xml.WriteStartElement("KOD_JPK");
                         xml.WriteStartElement("KOD");
                         xml.WriteCData($"{jpkV7}");
@@ -819,51 +818,51 @@ public partial class EksportHelper {
 
             // Only FZ documents become purchase entries. The payment-form mapping that follows
             // is the same as in the sales section.
-            foreach (var oi in pzty.AsEnumerable().Where(x => x.Naglowek.TypDokumentu == TypDokumentu.FZ)) {
-                string formaPlatnosci = oi.Naglowek.FormaPlatnosci == "T" ? "przelew" : "gotówka";
+            foreach (var pz in pzty.AsEnumerable().Where(x => x.Naglowek.TypDokumentu == TypDokumentu.FZ)) {
+                string formaPlatnosci = pz.Naglowek.FormaPlatnosci == "T" ? "przelew" : "gotówka";
                 xml.WriteStartElement("REJESTR_ZAKUPU_VAT");
 
                 xml.WriteStartElement("ID_ZRODLA");
-                xml.WriteCData(oi.Naglowek.Id);
+                xml.WriteCData(pz.Naglowek.Id);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("MODUL");
-                xml.WriteString(oi.OptimaModul);
+                xml.WriteString(pz.OptimaModul);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("REJESTR");
-                xml.WriteCData(oi.OptimaRejestrZakup);
+                xml.WriteCData(pz.OptimaRejestrZakup);
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_WYSTAWIENIA");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_ZAKUPU");
                 // The purchase date comes from DataSprzedazy. DATA_WPLYWU reuses the issue date
                 // and is written as text rather than CDATA.
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataSprzedazy));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataSprzedazy));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_WPLYWU");
-                xml.WriteString(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                xml.WriteString(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("TERMIN");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.TerminZaplaty));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.TerminZaplaty));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NUMER");
-                xml.WriteCData(oi.Naglowek.Numer ?? "");
+                xml.WriteCData(pz.Naglowek.Numer ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KOREKTA");
-                xml.WriteString(oi.Naglowek.CzyKorekta ? "Tak" : "Nie");
+                xml.WriteString(pz.Naglowek.CzyKorekta ? "Tak" : "Nie");
                 xml.WriteEndElement();
 
-                if (oi.Naglowek.CzyKorekta) {
+                if (pz.Naglowek.CzyKorekta) {
                     xml.WriteStartElement("KOREKTA_NUMER");
-                    xml.WriteCData(oi.Naglowek.PierwotnyNumer);
+                    xml.WriteCData(pz.Naglowek.PierwotnyNumer);
                     xml.WriteEndElement();
                 }
 
@@ -888,7 +887,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("IDENTYFIKATOR_KSIEGOWY");
-                xml.WriteCData(oi.Naglowek.Numer ?? "");
+                xml.WriteCData(pz.Naglowek.Numer ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("TYP_PODMIOTU");
@@ -898,7 +897,7 @@ public partial class EksportHelper {
                 xml.WriteStartElement("PODMIOT");
                 // On purchase entries the counterparty written is still the Odbiorca of the
                 // document, not a separate supplier field.
-                xml.WriteCData(oi.Odbiorca.Nip ?? "");
+                xml.WriteCData(pz.Odbiorca.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PODMIOT_ID");
@@ -906,19 +905,19 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PODMIOT_NIP");
-                xml.WriteCData(oi.Odbiorca.Nip ?? "");
+                xml.WriteCData(pz.Odbiorca.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NAZWA1");
-                xml.WriteCData(oi.Odbiorca.NazwaL1 ?? "");
+                xml.WriteCData(pz.Odbiorca.NazwaL1 ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NAZWA2");
-                xml.WriteCData(oi.Odbiorca.NazwaL2 ?? "");
+                xml.WriteCData(pz.Odbiorca.NazwaL2 ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NAZWA3");
-                xml.WriteCData(oi.Odbiorca.NazwaL3 ?? "");
+                xml.WriteCData(pz.Odbiorca.NazwaL3 ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NIP_KRAJ");
@@ -926,7 +925,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NIP");
-                xml.WriteCData(oi.Odbiorca.Nip ?? "");
+                xml.WriteCData(pz.Odbiorca.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KRAJ");
@@ -946,23 +945,23 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("ULICA");
-                xml.WriteCData(oi.Odbiorca.Ulica ?? "");
+                xml.WriteCData(pz.Odbiorca.Ulica ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NR_DOMU");
-                xml.WriteCData(oi.Odbiorca.NumerDomu ?? "");
+                xml.WriteCData(pz.Odbiorca.NumerDomu ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("NR_LOKALU");
-                xml.WriteCData(oi.Odbiorca.NumerLokalu ?? "");
+                xml.WriteCData(pz.Odbiorca.NumerLokalu ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("MIASTO");
-                xml.WriteCData(oi.Odbiorca.Miasto ?? "");
+                xml.WriteCData(pz.Odbiorca.Miasto ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KOD_POCZTOWY");
-                xml.WriteCData(oi.Odbiorca.KodPocztowy ?? "");
+                xml.WriteCData(pz.Odbiorca.KodPocztowy ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("POCZTA");
@@ -978,7 +977,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PLATNIK");
-                xml.WriteCData(oi.Platnik.Nip ?? "");
+                xml.WriteCData(pz.Platnik.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PLATNIK_ID");
@@ -986,7 +985,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PLATNIK_NIP");
-                xml.WriteCData(oi.Platnik.Nip ?? "");
+                xml.WriteCData(pz.Platnik.Nip ?? "");
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("OPIS");
@@ -1018,7 +1017,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_KURSU");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("KURS_DO_KSIEGOWANIA");
@@ -1038,7 +1037,7 @@ public partial class EksportHelper {
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("DATA_KURSU_2");
-                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                 xml.WriteEndElement();
 
                 xml.WriteStartElement("PLATNOSC_VAT_W_PLN");
@@ -1051,8 +1050,8 @@ public partial class EksportHelper {
 
                 xml.WriteStartElement("POZYCJE");
 
-                if (oi.Pozycje != null) {
-                    foreach (PzPozycjaDO item in oi.Pozycje) {
+                if (pz.Pozycje != null) {
+                    foreach (PzPozycjaDO item in pz.Pozycje) {
                         xml.WriteStartElement("POZYCJA");
 
                         xml.WriteStartElement("STAWKA_VAT");
@@ -1105,11 +1104,11 @@ public partial class EksportHelper {
                     }
                 }
                 else {
-                    foreach (PzPodsumaVatDO ji in oi.Naglowek.PodsumaVat) {
+                    foreach (PzPodsumaVatDO podsuma in pz.Naglowek.PodsumaVat) {
                         xml.WriteStartElement("POZYCJA");
 
                         xml.WriteStartElement("STAWKA_VAT");
-                        xml.WriteValue(ji.StawkaVat);
+                        xml.WriteValue(podsuma.StawkaVat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("STATUS_VAT");
@@ -1117,27 +1116,27 @@ public partial class EksportHelper {
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("NETTO");
-                        xml.WriteValue(ji.Netto);
+                        xml.WriteValue(podsuma.Netto);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("VAT");
-                        xml.WriteValue(ji.Vat);
+                        xml.WriteValue(podsuma.Vat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("NETTO_SYS");
-                        xml.WriteValue(ji.Netto);
+                        xml.WriteValue(podsuma.Netto);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("VAT_SYS");
-                        xml.WriteValue(ji.Vat);
+                        xml.WriteValue(podsuma.Vat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("NETTO_SYS2");
-                        xml.WriteValue(ji.Netto);
+                        xml.WriteValue(podsuma.Netto);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("VAT_SYS2");
-                        xml.WriteValue(ji.Vat);
+                        xml.WriteValue(podsuma.Vat);
                         xml.WriteEndElement();
 
                         xml.WriteStartElement("RODZAJ_SPRZEDAZY");
@@ -1155,12 +1154,12 @@ public partial class EksportHelper {
                 xml.WriteEndElement(); //pozycje
 
                 xml.WriteStartElement("PLATNOSCI");
-                if (oi.Naglowek.WartoscBrutto != 0) {
+                if (pz.Naglowek.WartoscBrutto != 0) {
                     // Direction is reversed relative to sales: a positive purchase gross is an
                     // outflow ("rozchód"), and a negative one, such as a correction, is an inflow.
                     // For example, a gross of 500 gives KIERUNEK "rozchód" with KWOTA_PLAT 500.
-                    string kierunek = oi.Naglowek.WartoscBrutto > 0 ? "rozchód" : "przychód";
-                    decimal kwota = oi.Naglowek.WartoscBrutto > 0 ? oi.Naglowek.WartoscBrutto : oi.Naglowek.WartoscBrutto * -1;
+                    string kierunek = pz.Naglowek.WartoscBrutto > 0 ? "rozchód" : "przychód";
+                    decimal kwota = pz.Naglowek.WartoscBrutto > 0 ? pz.Naglowek.WartoscBrutto : pz.Naglowek.WartoscBrutto * -1;
 
                     xml.WriteStartElement("PLATNOSC");
 
@@ -1169,7 +1168,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("TERMIN_PLAT");
-                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.TerminZaplaty));
+                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.TerminZaplaty));
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("FORMA_PLATNOSCI_PLAT");
@@ -1227,7 +1226,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("DATA_KURSU_PLAT");
-                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", oi.Naglowek.DataWystawienia));
+                    xml.WriteCData(String.Format("{0:yyyy-MM-dd}", pz.Naglowek.DataWystawienia));
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("WALUTA_DOK");
@@ -1239,7 +1238,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLATNOSC_PODMIOT");
-                    xml.WriteCData(oi.Platnik.Nip ?? "");
+                    xml.WriteCData(pz.Platnik.Nip ?? "");
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLATNOSC_PODMIOT_ID");
@@ -1247,7 +1246,7 @@ public partial class EksportHelper {
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLATNOSC_PODMIOT_NIP");
-                    xml.WriteCData(oi.Platnik.Nip ?? "");
+                    xml.WriteCData(pz.Platnik.Nip ?? "");
                     xml.WriteEndElement();
 
                     xml.WriteStartElement("PLAT_ELIXIR_O1");
