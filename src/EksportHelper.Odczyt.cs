@@ -28,9 +28,9 @@ namespace EksportDokument
             {
                 // Polish culture with "." as the decimal separator and no group separator, so
                 // "12.50" parses as 12.5 and a value like "1 000.00" fails.
-                CultureInfo en = new CultureInfo("PL-pl");
-                en.NumberFormat.NumberDecimalSeparator = ".";
-                en.NumberFormat.NumberGroupSeparator = "";
+                CultureInfo ci = new CultureInfo("PL-pl");
+                ci.NumberFormat.NumberDecimalSeparator = ".";
+                ci.NumberFormat.NumberGroupSeparator = "";
                 // The file is read as Windows-1250 so Polish letters in names and addresses decode
                 // as written.
                 using (StreamReader sr = new StreamReader(plik, Encoding.GetEncoding(1250)))
@@ -77,7 +77,6 @@ namespace EksportDokument
                             #region Wystawca / Sprzedający
 
                             case "NazwaWystawcy":
-                                char[] tmp = linia[1].ToCharArray();
                                 pz.Wystawca.Nazwa = linia[1];
                                 break;
                             case "UlicaWystawcy":
@@ -170,7 +169,7 @@ namespace EksportDokument
                                         pozycja.Nazwa = b[j + 1];
                                         break;
                                     case "Ilosc":
-                                        pozycja.Ilosc = Convert.ToDecimal(b[j + 1], en);
+                                        pozycja.Ilosc = Convert.ToDecimal(b[j + 1], ci);
                                         break;
                                     case "Jm":
                                         pozycja.Jm = b[j + 1];
@@ -181,13 +180,13 @@ namespace EksportDokument
                                         // Substring(1) drops the first character of the price
                                         // before parsing, so the value must have at least one
                                         // leading character; an empty value throws.
-                                        pozycja.Cena = Convert.ToDecimal(b[j + 1].Substring(1), en);
+                                        pozycja.Cena = Convert.ToDecimal(b[j + 1].Substring(1), ci);
                                         break;
                                     case "Vat":
-                                        pozycja.Vat = Convert.ToDecimal(b[j + 1], en);
+                                        pozycja.Vat = Convert.ToDecimal(b[j + 1], ci);
                                         break;
                                     case "Wartosc":
-                                        pozycja.WartoscNetto = Convert.ToDecimal(b[j + 1].Substring(1), en);
+                                        pozycja.WartoscNetto = Convert.ToDecimal(b[j + 1].Substring(1), ci);
                                         break;
                                     case "Sww":
                                         pozycja.Sww = b[j + 1];
@@ -197,7 +196,7 @@ namespace EksportDokument
                                     case "IleWOpak":
                                         break;
                                     case "CenaSp":
-                                        pozycja.CenaSp = Convert.ToDecimal(b[j + 1].Substring(1), en);
+                                        pozycja.CenaSp = Convert.ToDecimal(b[j + 1].Substring(1), ci);
                                         break;
                                 }
                             }
@@ -258,9 +257,9 @@ namespace EksportDokument
         /// </summary>
         public static PzDO ComarchEcodZamowienie(string plik)
         {
-            CultureInfo en = new CultureInfo("PL-pl");
-            en.NumberFormat.NumberDecimalSeparator = ".";
-            en.NumberFormat.NumberGroupSeparator = "";
+            CultureInfo ci = new CultureInfo("PL-pl");
+            ci.NumberFormat.NumberDecimalSeparator = ".";
+            ci.NumberFormat.NumberGroupSeparator = "";
             PzDO pz = new PzDO();
             XmlDocument doc = new XmlDocument();
             doc.Load(plik);
@@ -281,27 +280,27 @@ namespace EksportDokument
             XmlElement party = order["Order-Parties"];
             XmlElement Buyer = party["Buyer"];
 
-            PzKontrahentDO kh1 = new PzKontrahentDO();
+            PzKontrahentDO platnik = new PzKontrahentDO();
             // The buyer's ILN is used as its symbol and the buyer becomes the payer, while
             // Wystawca stays unset for orders.
-            kh1.Symbol = Buyer["ILN"].InnerText;
-            kh1.NazwaPelna = Buyer["Name"]?.InnerText;
-            kh1.Ulica = Buyer["StreetAndNumber"]?.InnerText;
-            kh1.Miasto = Buyer["CityName"]?.InnerText;
-            kh1.KodPocztowy = Buyer["PostalCode"]?.InnerText;
-            kh1.Nip = Buyer["TaxID"]?.InnerText;
-            pz.Platnik = kh1;
+            platnik.Symbol = Buyer["ILN"].InnerText;
+            platnik.NazwaPelna = Buyer["Name"]?.InnerText;
+            platnik.Ulica = Buyer["StreetAndNumber"]?.InnerText;
+            platnik.Miasto = Buyer["CityName"]?.InnerText;
+            platnik.KodPocztowy = Buyer["PostalCode"]?.InnerText;
+            platnik.Nip = Buyer["TaxID"]?.InnerText;
+            pz.Platnik = platnik;
 
             XmlElement DeliveryPoint = party["DeliveryPoint"];
 
-            PzKontrahentDO kh2 = new PzKontrahentDO();
-            kh2.Symbol = DeliveryPoint["ILN"].InnerText;
-            kh2.NazwaPelna = DeliveryPoint["Name"]?.InnerText;
-            kh2.Ulica = DeliveryPoint["StreetAndNumber"]?.InnerText;
-            kh2.Miasto = DeliveryPoint["CityName"]?.InnerText;
-            kh2.KodPocztowy = DeliveryPoint["PostalCode"]?.InnerText;
-            kh2.Nip = DeliveryPoint["TaxID"]?.InnerText;
-            pz.Odbiorca = kh2;
+            PzKontrahentDO odbiorca = new PzKontrahentDO();
+            odbiorca.Symbol = DeliveryPoint["ILN"].InnerText;
+            odbiorca.NazwaPelna = DeliveryPoint["Name"]?.InnerText;
+            odbiorca.Ulica = DeliveryPoint["StreetAndNumber"]?.InnerText;
+            odbiorca.Miasto = DeliveryPoint["CityName"]?.InnerText;
+            odbiorca.KodPocztowy = DeliveryPoint["PostalCode"]?.InnerText;
+            odbiorca.Nip = DeliveryPoint["TaxID"]?.InnerText;
+            pz.Odbiorca = odbiorca;
 
             XmlElement order_line = order["Order-Lines"];
             
@@ -315,9 +314,9 @@ namespace EksportDokument
                 poz.Ean = line_item["EAN"].InnerText;
                 poz.Symbol = line_item["SupplierItemCode"]?.InnerText ?? "";
                 poz.Nazwa = line_item["ItemDescription"]?.InnerText ?? "";
-                poz.Ilosc = Convert.ToDecimal(line_item["OrderedQuantity"].InnerText, en);
+                poz.Ilosc = Convert.ToDecimal(line_item["OrderedQuantity"].InnerText, ci);
                 // A missing unit price reads as 0 instead of failing.
-                poz.Cena = Convert.ToDecimal(line_item["OrderedUnitNetPrice"]?.InnerText ?? "0", en);
+                poz.Cena = Convert.ToDecimal(line_item["OrderedUnitNetPrice"]?.InnerText ?? "0", ci);
                 poz.Jm = "";
                 poz.Opis = line_item["Remarks"]?.InnerText ?? "";
                 pozycje.Add(poz);
@@ -327,8 +326,8 @@ namespace EksportDokument
             // Totals from the order summary are parsed but not compared with the items or stored,
             // so a malformed total still throws.
             int totalOrderLines = Convert.ToInt32(order["Order-Summary"]["TotalLines"]?.InnerText ?? "0");
-            decimal totalOrderAmount = Convert.ToDecimal(order["Order-Summary"]["TotalOrderedAmount"]?.InnerText ?? "0", en);
-            decimal totalNetAmount = Convert.ToDecimal(order["Order-Summary"]["TotalNetAmount"]?.InnerText ?? "0", en);
+            decimal totalOrderAmount = Convert.ToDecimal(order["Order-Summary"]["TotalOrderedAmount"]?.InnerText ?? "0", ci);
+            decimal totalNetAmount = Convert.ToDecimal(order["Order-Summary"]["TotalNetAmount"]?.InnerText ?? "0", ci);
 
             return pz;
         }
