@@ -3,7 +3,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Windows.Forms;
 using System.Xml;
 
 namespace EksportDokument
@@ -35,7 +34,6 @@ namespace EksportDokument
                 plik = Path.ChangeExtension(plik, "xml");
 
                 //Tworzenie pliku
-                string filePath = plik;
                 // UTF8Encoding(false) writes no byte-order mark. CheckCharacters makes the writer
                 // throw on characters that are not legal in XML, and the catch below turns that
                 // into a false result.
@@ -46,7 +44,7 @@ namespace EksportDokument
                 };
                 // Disposing the writer flushes and closes the file. That only happens after every
                 // open element has been written.
-                using (XmlWriter writer = XmlWriter.Create(filePath, settings))
+                using (XmlWriter writer = XmlWriter.Create(plik, settings))
                 {
                     writer.WriteStartDocument();
                     writer.WriteStartElement("DocumentInvoice");
